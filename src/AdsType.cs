@@ -1,0 +1,1 @@
+public enum AdsType { Video, RewardedVideo, Banner }

@@ -1,0 +1,4 @@
+namespace Analytics
+{
+    public enum VideoType { unincentiveAds }
+}

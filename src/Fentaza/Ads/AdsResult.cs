@@ -1,0 +1,14 @@
+using System;
+
+namespace Fentaza.Ads
+{
+    public class AdsResult : EventArgs
+    {
+        public AdsResult(bool isSuccess)
+        {
+            IsSuccess = isSuccess;
+        }
+
+        public bool IsSuccess { get; private set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Fentaza.IAP
+{
+    public delegate void IAPDelegate<T>(T result);
+}

@@ -1,0 +1,6 @@
+namespace Fentaza.IAP
+{
+    public class IAPRestoreResult : IAPResult
+    {
+    }
+}

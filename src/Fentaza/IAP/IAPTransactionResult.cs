@@ -1,0 +1,7 @@
+namespace Fentaza.IAP
+{
+    public class IAPTransactionResult : IAPResult
+    {
+        public string ItemId { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+public interface IBackButtonResponder
+{
+    void OnBackButtonPressed();
+}

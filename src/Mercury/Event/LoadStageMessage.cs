@@ -1,0 +1,6 @@
+namespace Mercury.Event
+{
+    public class LoadStageMessage : BaseMessage
+    {
+    }
+}

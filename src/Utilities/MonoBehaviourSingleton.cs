@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Utilities
+{
+    public class MonoBehaviourSingleton<T> : HiddenSingleton<T> where T : MonoBehaviour, new()
+    {
+    }
+}
