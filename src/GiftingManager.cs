@@ -275,6 +275,11 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
                               arg.OnCompleted();
                           });          
                     }
+                    else
+                    {
+                        arg.OnNext(Unit.Default);
+                        arg.OnCompleted();
+                    }
                 }
             );
 
@@ -302,7 +307,7 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
             if (helpIds.Any(id => { return id == giftModel[i].Item.Id; }))
             {
                 Debug.Log ("Deleting Request of : " + giftModel[i].ToString ());
-                yield return DeleteOldRequestStream(new DeleteOldRequestParam(giftModel[i].Item.Id)).ToYieldInstruction();
+                yield return DeleteOldRequestStream(new DeleteOldRequestParam(giftModel[i].Id)).ToYieldInstruction();
             }
         }
 
