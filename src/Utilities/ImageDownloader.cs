@@ -10,7 +10,7 @@ namespace Utilities
 {
     public static class ImageDownloader
     {
-        static readonly HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         static readonly Dictionary<string, Sprite> cache = new Dictionary<string, Sprite>();
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace RSG
         public IPromise Then(Func<IPromise> onResolved)
         {
             Promise next = new Promise();
-            Settle(x => onResolved().Then(() => next.Resolve()).Catch(next.Reject), next);
+            Settle(x => ((Promise)onResolved()).Forward(y => next.Resolve(), next), next);
             return next;
         }
 
@@ -116,7 +116,7 @@ namespace RSG
         public IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved)
         {
             Promise<U> next = new Promise<U>();
-            Settle(x => onResolved(x).Then(y => next.Resolve(y)), next);
+            Settle(x => ((Promise<U>)onResolved(x)).Forward(next.Resolve, next), next);
             return next;
         }
 
@@ -150,6 +150,24 @@ namespace RSG
                 catch (Exception ex)
                 {
                     next.Reject(ex);
+                }
+            });
+        }
+
+        /// <summary>
+        /// When this settles: its value to onResolved, or its rejection to next.
+        /// </summary>
+        internal void Forward<U>(Action<T> onResolved, Promise<U> next)
+        {
+            Listen(() =>
+            {
+                if (error != null)
+                {
+                    next.Reject(error);
+                }
+                else
+                {
+                    onResolved(value);
                 }
             });
         }

@@ -61,9 +61,14 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
         {
+            return FindObjectsOfType<T>(includeInactive).FirstOrDefault();
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+        {
             return GameObject.all.ToArray()
                 .Where(go => !go.destroyed && (includeInactive || go.activeInHierarchy))
-                .SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+                .SelectMany(go => go.components).OfType<T>().ToArray();
         }
 
         public override string ToString()
@@ -85,7 +90,8 @@ namespace UnityEngine
             this.name = name;
             activeSelf = true;
             all.Add(this);
-            transform = AddComponent<RectTransform>();
+            transform = new RectTransform { gameObject = this };
+            components.Add(transform);
         }
 
         public Transform transform { get; private set; }
@@ -117,6 +123,11 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return components.OfType<T>().FirstOrDefault();
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
         }
 
         internal IEnumerable<GameObject> Children
@@ -273,6 +284,16 @@ namespace UnityEngine
 
         public Transform parent { get; private set; }
         public Vector3 localScale = new Vector3(1f, 1f, 1f);
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
 
         public void SetParent(Transform parent)
         {
