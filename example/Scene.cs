@@ -41,31 +41,13 @@ public static class Scene
 
         Window<WorldMapTopUI>("WorldMapTop");
         Window<AddStaminaUI>("AddStamina").gameObject.AddComponent<AddStaminaController>();
-        UIWindow window = Window<ClaimLivesUI>("ClaimLives");
-        ClaimLivesController claimLives = window.gameObject.AddComponent<ClaimLivesController>();
-        claimLives.prefab = lifeGift;
-        claimLives.itemListParent = List(window);
-        window = Window<ClaimRequestUI>("ClaimRequest");
-        ClaimRequestController claimRequest = window.gameObject.AddComponent<ClaimRequestController>();
-        claimRequest.prefab = helpGift;
-        claimRequest.itemListParent = List(window);
-        window = Window<AnswerRequestUI>("AnswerRequest");
-        AnswerRequestController answerRequest = window.gameObject.AddComponent<AnswerRequestController>();
-        answerRequest.prefab = helpRequest;
-        answerRequest.itemListParent = List(window);
-        window = Window<RequestHelpUI>("RequestHelp");
-        RequestHelpController requestHelp = window.gameObject.AddComponent<RequestHelpController>();
-        requestHelp.prefab = friendItem;
-        requestHelp.itemListParent = List(window);
-        window = Window<UIWindow>("RequestLives");
-        RequestLivesController requestLives = window.gameObject.AddComponent<RequestLivesController>();
-        requestLives.prefab = friendItem;
-        requestLives.itemListParent = List(window);
+        ListWindow<ClaimLivesUI, ClaimLivesController>("ClaimLives", lifeGift);
+        ListWindow<ClaimRequestUI, ClaimRequestController>("ClaimRequest", helpGift);
+        ListWindow<AnswerRequestUI, AnswerRequestController>("AnswerRequest", helpRequest);
+        ListWindow<RequestHelpUI, RequestHelpController>("RequestHelp", friendItem);
+        ListWindow<UIWindow, RequestLivesController>("RequestLives", friendItem);
         Make("Invite").AddComponent<InviteController>();
-        window = Window<UIWindow>("Shop");
-        ShopController shop = window.gameObject.AddComponent<ShopController>();
-        shop.prefab = iapItem;
-        shop.itemListParent = List(window);
+        ListWindow<UIWindow, ShopController>("Shop", iapItem);
 
         PopUpUI popUp = Window<PopUpUI>("PopUp");
         popUp.title = Label("Title", popUp.content);
@@ -123,8 +105,14 @@ public static class Scene
         return window;
     }
 
-    static RectTransform List(UIWindow window)
+    /// <summary>
+    /// A window whose controller fills its content with rows of the prefab, set as the inspector does.
+    /// </summary>
+    static void ListWindow<W, C>(string name, GameObject prefab) where W : UIWindow, new() where C : Component, new()
     {
-        return (RectTransform)window.content.transform;
+        W window = Window<W>(name);
+        C controller = window.gameObject.AddComponent<C>();
+        typeof(C).GetField("prefab").SetValue(controller, prefab);
+        typeof(C).GetField("itemListParent").SetValue(controller, (RectTransform)window.content.transform);
     }
 }
