@@ -89,22 +89,22 @@ public static class Program
                 string[] name = words[1].Split('.');
                 MethodInfo method = game.GetTypes().First(t => t.Name == name[0]).GetMethods(BindingFlags.Public | BindingFlags.Static)
                     .First(m => m.Name == name[1] && m.GetParameters().Count(p => !typeof(Delegate).IsAssignableFrom(p.ParameterType)) == args.Length);
-                object result = method.Invoke(null, Arguments(method, args));
-                if (method.ReturnType != typeof(void))
-                {
-                    Console.WriteLine("= " + Format(result));
-                }
+                Print(method, method.Invoke(null, Arguments(method, args)));
                 break;
             default:
                 string[] target = words[0].Split('#');
                 GameObject go = Object.FindObjectsOfType<Transform>(true).Select(t => t.gameObject)
-                    .Where(g => g.name == target[0]).ElementAt(target.Length > 1 ? int.Parse(target[1]) - 1 : 0);
+                    .Where(g => g.name == target[0]).ElementAtOrDefault(target.Length > 1 ? int.Parse(target[1]) - 1 : 0);
+                if (go == null)
+                {
+                    throw new ArgumentException("no object " + words[0]);
+                }
                 foreach (Component c in go.GetComponents<Component>())
                 {
                     MethodInfo button = c.GetType().GetMethods().FirstOrDefault(m => m.Name == words[1] && m.GetParameters().Length == args.Length);
                     if (button != null)
                     {
-                        button.Invoke(c, Arguments(button, args));
+                        Print(button, button.Invoke(c, Arguments(button, args)));
                         return;
                     }
                 }
@@ -131,6 +131,14 @@ public static class Program
             string word = words[next++];
             return p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, word) : Convert.ChangeType(word, p.ParameterType, CultureInfo.InvariantCulture);
         }).ToArray();
+    }
+
+    static void Print(MethodInfo method, object result)
+    {
+        if (method.ReturnType != typeof(void))
+        {
+            Console.WriteLine("= " + Format(result));
+        }
     }
 
     static void PrintCallback(object[] values)

@@ -45,11 +45,11 @@ public class AdsTests : GameTest
     [Fact]
     public void AFailedFillIsTriedAgainUntilOneSucceeds()
     {
-        TTAds.failFills = true;
+        TTAds.FailFills(true);
         Start();
         GameLoop.Run(3f);
         Assert.False(Find("AdsManager").GetComponent<KadoSakuAdsBuilder>().IsVideoReady);
-        TTAds.failFills = false;
+        TTAds.FailFills(false);
         GameLoop.Run(3f);
         Assert.True(AdsManager.IsVideoReady());
         Assert.True(AdsManager.IsRewardedVideoReady());
@@ -101,7 +101,7 @@ public class AdsTests : GameTest
     [Fact]
     public void WithNoVideoReadyTheNextQualifyingQuitTriesAgain()
     {
-        TTAds.failFills = true;
+        TTAds.FailFills(true);
         Start();
         Do("message LoadStageMessage");
         Do("message LoadStageMessage");
@@ -110,7 +110,7 @@ public class AdsTests : GameTest
         Assert.DoesNotContain("adsView", log.ToString());
         Assert.Equal(2, Pref("gameplay_ads_count"));
 
-        TTAds.failFills = false;
+        TTAds.FailFills(false);
         GameLoop.Run(3f);
         Do("message QuitStageMessage");
         Do("level 2");

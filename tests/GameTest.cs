@@ -24,7 +24,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(log);
         File.WriteAllText(prefsFile, "{}");
-        TTAds.failFills = false;
+        TTAds.FailFills(false);
         TTIAP.answersPaid = false;
     }
 

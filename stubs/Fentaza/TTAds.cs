@@ -14,10 +14,15 @@ namespace Fentaza.Ads
         public static readonly Placement Interstitial = new Placement("interstitial");
         public static readonly Placement Banner = new Placement("banner");
 
+        static bool failFills;
+
         /// <summary>
-        /// For the host and the tests: every fill fails until this is called again with false.
+        /// For the host and the tests: with true, every fill fails until this is called again with false.
         /// </summary>
-        public static bool failFills;
+        public static void FailFills(bool fail)
+        {
+            failFills = fail;
+        }
 
         public class Placement
         {
