@@ -10,8 +10,9 @@ public class UIRoot : HiddenSingleton<UIRoot>
 
     public static void RequestBackButtonInputFocus(IBackButtonResponder responder)
     {
-        Instance.responders.Remove(responder);
-        Instance.responders.Add(responder);
+        List<IBackButtonResponder> responders = Instance.responders;
+        responders.Remove(responder);
+        responders.Add(responder);
     }
 
     public static void ReleaseBackButtonInputFocus(IBackButtonResponder responder)

@@ -228,7 +228,7 @@ namespace UnityEngine
                 awoken = true;
                 Send("Awake");
             }
-            if (active && !enabledNow && !destroyed)
+            if (active && !enabledNow)
             {
                 enabledNow = true;
                 Send("OnEnable");
