@@ -19,7 +19,8 @@ public class CookingBlitzAds : HiddenSingleton<CookingBlitzAds> {
 
         // A missing key reads as 0.
         currentGameplayCount = PlayerPrefs.GetInt("gameplay_ads_count");
-        // Either completion or close resets the count to 0.
+        // Either completion or close resets the count to 0 and ends a forced video's wait for its
+        // completion.
         AdsManager.OnVideCompleteE += OnVideoEnd;
         AdsManager.OnVideoClosedE += OnVideoEnd;
     }
@@ -42,7 +43,7 @@ public class CookingBlitzAds : HiddenSingleton<CookingBlitzAds> {
         if (AdsManager.IsVideoReady()) {
             AdsManager.ShowVideoAds();
             SendVideoAnalytics(VideoState.adsView);
-            // Removes itself on the first completion.
+            // Removes itself on the first completion; OnVideoEnd removes it on a close too.
             AdsManager.OnVideCompleteE += OnForcedVideoClosed;
         }
     }
@@ -57,6 +58,7 @@ public class CookingBlitzAds : HiddenSingleton<CookingBlitzAds> {
     }
 
     private void OnVideoEnd() {
+        AdsManager.OnVideCompleteE -= OnForcedVideoClosed;
         currentGameplayCount = 0;
         PlayerPrefs.SetInt("gameplay_ads_count", currentGameplayCount);
     }

@@ -129,7 +129,11 @@ public class KadoSakuAdsBuilder : MonoBehaviour, IAdsViewBuilder {
             // Cleared before showing so the consumed ad is not reported ready. Re-caching happens
             // only after close.
             IsRewardedVideoReady = false;
-            TTAds.RewardedVideo.Show(onRewarded, () => {
+            TTAds.RewardedVideo.Show((reward) => {
+                UniRx.MainThreadDispatcher.Post((obj) => {
+                    OnVideoComplete();
+                }, null);
+            }, () => {
                 UniRx.MainThreadDispatcher.Post((obj) => {
                     OnVideoClosed();
                     CacheRewardedVideoAds();

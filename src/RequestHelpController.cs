@@ -231,6 +231,9 @@ public class RequestHelpController : MonoBehaviour
                     if (result.IsSuccess)
                     {
                         GiftingManager.LogGiftTransaction(giftRequest);
+                        friendItemList.ForEach(Destroy);
+                        friendItemList.Clear();
+                        friendList.Clear();
                         PopulateFriendList(null);
                         Debug.Log("<color=orange>Sending  help request : " + result.ToString() + "</color>");
                         UIEvent.OpenPopUp(Localization.Get("ui.success"), Localization.Get("ui.help_request_sent"), true);

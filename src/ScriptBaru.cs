@@ -42,7 +42,7 @@ public class ScriptBaru : MonoBehaviour {
             .Then<string>((result_1) => promise_2(result_1))
             .Then<string>(result_2 => promise_3(result_2))
             .Then((result_3) => Debug.Log(result_3))
-            .Done(_ => { Debug.Log("Done"); });
+            .Done(() => { Debug.Log("Done"); });
     }
 
     /// <summary>
@@ -74,19 +74,18 @@ public class ScriptBaru : MonoBehaviour {
 
     /// <summary>
     /// Each step starts only after the previous one resolves. A rejection anywhere skips the
-    /// remaining steps and goes to Catch.
+    /// remaining steps and goes to Done's rejection handler.
     /// </summary>
     void KadoSakuInitSequence() {
         InitTTCore()
             .Then(() => WaitForAutoLogin())
             .Then(() => DownloadAnnouncement())
             .Then(() => DownloadLeaderboard())
-            .Catch((System.Exception ex) => {
-                Debug.LogException(ex);
-            })
             .Done(() => {
                 Debug.Log(downloadedAnnouncement.ToString());
                 Debug.Log(downloadedLeaderboardInfo.ToString());
+            }, (System.Exception ex) => {
+                Debug.LogException(ex);
             });
     }
 
@@ -135,16 +134,12 @@ public class ScriptBaru : MonoBehaviour {
         IPromise lastPromise = null;
         for (int i = 0; i < promiseList.Count; i++) {
             Debug.Log("Iteration number + " + i);
-            if (i == promiseList.Count - 1) {
-                lastPromise.Done(() => {
-                    Debug.Log("==========DONE==========");
-                });
-            }
+            int step = i;
             // Index 0 chains steps 0 and 1 together.
             if (i == 0) {
                 lastPromise = promiseList[0]()
                     .Then(() => {
-                        Debug.Log("<color=orange>Chain count = " + i + "</color>");
+                        Debug.Log("<color=orange>Chain count = " + step + "</color>");
                         return promiseList[1]();
                     });
             }
@@ -153,8 +148,13 @@ public class ScriptBaru : MonoBehaviour {
             }
             else {
                 lastPromise = lastPromise.Then(() => {
-                    Debug.Log("<color=orange>Chain count = " + i + "</color>");
-                    return promiseList[i]();
+                    Debug.Log("<color=orange>Chain count = " + step + "</color>");
+                    return promiseList[step]();
+                });
+            }
+            if (i == promiseList.Count - 1) {
+                lastPromise.Done(() => {
+                    Debug.Log("==========DONE==========");
                 });
             }
         }
@@ -184,10 +184,14 @@ public class ScriptBaru : MonoBehaviour {
     IPromise InitTTCore() {
         Debug.Log("<color=orange>InitTTCore </color>");
         Promise promise = new Promise();
-        // Resolves whatever arg1 and arg2 hold, so the chain moves on to login either way.
+        // A reported exception rejects, so the chain stops before login.
         Fentaza.Core.TTCore.Init((bool arg1, System.Exception arg2) => {
             Debug.Log("<color=orange>Init TTCore finish</color>");
-            promise.Resolve();
+            if (arg2 != null) {
+                promise.Reject(arg2);
+            } else {
+                promise.Resolve();
+            }
         });
 
         return promise;
@@ -238,7 +242,11 @@ public class ScriptBaru : MonoBehaviour {
             Promise promise = new Promise();
             Fentaza.Core.TTCore.Init((bool arg1, System.Exception arg2) => {
                 Debug.Log("<color=orange>Init TTCore finish</color>");
-                promise.Resolve();
+                if (arg2 != null) {
+                    promise.Reject(arg2);
+                } else {
+                    promise.Resolve();
+                }
             });
             return promise;
         };

@@ -24,13 +24,15 @@ public class AdsTests : GameTest
         CountVideoEnds();
 
         Do("call AdsManager.ShowVideoAds false");
-        Assert.True(completed > 0);
+        int plain = completed;
+        Assert.True(plain > 0);
         Assert.Equal(1, closed);
         Assert.Equal(1, AdsManager.GetVideoShownCount());
         GameLoop.Run(1f);
         Assert.True(AdsManager.IsVideoReady());
 
         Do("call AdsManager.ShowVideoAds true");
+        Assert.Equal(2 * plain, completed);
         Assert.Equal(2, closed);
         Assert.Equal(2, AdsManager.GetVideoShownCount());
         GameLoop.Run(1f);

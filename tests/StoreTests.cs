@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using Fentaza.IAP;
 using UnityEngine;
 using Xunit;
@@ -65,11 +67,21 @@ public class StoreTests : GameTest
         string[] steps = { "InitTTCore", "Init TTCore finish", "WaitLogin complete", "DownloadAnnouncement complete",
             "Download Leaderboard complete", "DONE", "announcements: Double gold weekend!", "leaderboard: Ana 1200, Budi 900" };
         int at = 0;
-        foreach (string step in steps)
+        Action<string[]> inOrder = list =>
         {
-            at = log.ToString().IndexOf(step, at);
-            Assert.True(at >= 0, step);
-        }
+            foreach (string step in list)
+            {
+                at = log.ToString().IndexOf(step, at);
+                Assert.True(at >= 0, step);
+            }
+        };
+        inOrder(steps);
         Assert.False(KSAdapter.IsLogin);
+
+        // The list-driven variant runs every step before it reports done.
+        typeof(ScriptBaru).GetMethod("KadoSakuInitSequence4", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(Find("ScriptBaru").GetComponent<ScriptBaru>(), null);
+        GameLoop.Run(1f);
+        inOrder(new[] { "Chain count = 3", "Download Leaderboard complete", "==========DONE==========" });
     }
 }

@@ -12,11 +12,12 @@ namespace RSG
         IPromise Then(Action onResolved);
         IPromise Catch(Action<Exception> onRejected);
         void Done(Action onResolved);
+        void Done(Action onResolved, Action<Exception> onRejected);
     }
 
     public interface IPromise<T>
     {
-        IPromise<T> Then(Action<T> onResolved);
+        IPromise Then(Action<T> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         void Done(Action<T> onResolved);
     }
@@ -67,6 +68,12 @@ namespace RSG
             Done(x => onResolved());
         }
 
+        public void Done(Action onResolved, Action<Exception> onRejected)
+        {
+            Catch(onRejected);
+            Done(onResolved);
+        }
+
         /// <summary>
         /// Calls each function only after the promise of the one before it resolves.
         /// </summary>
@@ -102,13 +109,13 @@ namespace RSG
             Finish();
         }
 
-        public IPromise<T> Then(Action<T> onResolved)
+        public IPromise Then(Action<T> onResolved)
         {
-            Promise<T> next = new Promise<T>();
+            Promise next = new Promise();
             Settle(x =>
             {
                 onResolved(x);
-                next.Resolve(x);
+                next.Resolve();
             }, next);
             return next;
         }
