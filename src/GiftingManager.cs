@@ -28,9 +28,9 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
     private List<IGiftModel> cachedGiftList;
 
     #region Static Method
-    public static void GetLifeGifts (Action<List<IGiftModel>> onComplete) { HiddenSingleton<GiftingManager>.Instance._GetLifeGifts(onComplete); }
+    public static void GetLifeGifts (Action<List<IGiftModel>> onComplete) { Instance._GetLifeGifts(onComplete); }
     public static void LogGiftTransaction (GiftRequestModel model) { 
-        HiddenSingleton<GiftingManager>.Instance._LogGiftTransaction(model); 
+        Instance._LogGiftTransaction(model); 
     }
     /// <summary>
     /// Checks the key giftId + friendId. This is the same order as ItemId + friend id in
@@ -38,32 +38,32 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
     /// </summary>
     public static bool IsAlreadySentToday (string friendId, string giftId)
     {
-        return HiddenSingleton<GiftingManager>.Instance._IsAlreadySentToday(friendId, giftId);    
+        return Instance._IsAlreadySentToday(friendId, giftId);    
     }
 
     public static void RefreshGiftNotification (Action<List<IGiftModel>> onComplete)
     {
-        HiddenSingleton<GiftingManager>.Instance._RefreshGiftNotification(onComplete);
+        Instance._RefreshGiftNotification(onComplete);
     }
 
     public static void GetHelpGifts (string worldId, Action<List<IGiftModel>> onComplete)
     {
-        HiddenSingleton<GiftingManager>.Instance._GetHelpGifts(worldId, onComplete);
+        Instance._GetHelpGifts(worldId, onComplete);
     }
 
     public static void GetHelpRequests (Action<List<IGiftModel>> onComplete)
     {
-        HiddenSingleton<GiftingManager>.Instance._GetHelpRequests(onComplete);
+        Instance._GetHelpRequests(onComplete);
     }
 
     public static void DeleteOldRequest (Action onDeleteComplete)
     {
-        HiddenSingleton<GiftingManager>.Instance._DeleteOldRequest(onDeleteComplete);
+        Instance._DeleteOldRequest(onDeleteComplete);
     }
 
     public static void GetPendingSentHelpRequest (Action<List<IGiftModel>> onComplete)
     {
-        HiddenSingleton<GiftingManager>.Instance._GetPendingSentHelpRequest(onComplete);
+        Instance._GetPendingSentHelpRequest(onComplete);
     }
     #endregion
 

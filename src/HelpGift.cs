@@ -55,7 +55,7 @@ public class HelpGift : GiftItem
         if (result)
         {
             AddHelp();
-            MonoBehaviourSingleton<HelpGiftLogger>.Instance.SaveGiftLog(model.Item.Name, model);
+            HelpGiftLogger.Instance.SaveGiftLog(model.Item.Name, model);
 
             AnalyticsManager.SendSocialShare(SocialSource.getHelp, 1);
 
