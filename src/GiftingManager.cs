@@ -127,17 +127,15 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
     /// </summary>
     void _LogGiftTransaction (GiftRequestModel model) {
         foreach (string s in model.FriendIds) {
-            string temp = model.ItemId + s;
-            TimeUtil.IsUniqueToday(temp, true);
+            TimeUtil.IsUniqueToday(model.ItemId + s, true);
         }
     }
 
     bool _IsAlreadySentToday (string friendID, string giftId)
     {
-        string temp = giftId + friendID;
         // Passing false only checks and records nothing. A key that is not unique today means it
         // was already logged.
-        return !TimeUtil.IsUniqueToday(temp, false);
+        return !TimeUtil.IsUniqueToday(giftId + friendID, false);
     }
 
     void _GetLifeGifts(Action<List<IGiftModel>> onComplete)
@@ -161,7 +159,6 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
 
     void _GetHelpGifts (string worldId, Action<List<IGiftModel>> onComplete)
     {
-        string worldHelp = worldId;
         AsyncCallManager.Instance.QueueAsync(GetGiftNotificationStream, null, delegate(bool obj)
         {
             if (onComplete != null)
@@ -171,7 +168,7 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
                 {
                     // Help gifts are matched by Item.Name against the world id, not by Item.Id.
                     // HelpGift and HelpGiftLogger use the same Name as the world key.
-                    helps = cachedGiftList.Where(gift => gift.Item.Name == worldHelp && gift.Status == GiftStatus.Ended).ToList();
+                    helps = cachedGiftList.Where(gift => gift.Item.Name == worldId && gift.Status == GiftStatus.Ended).ToList();
                 }
 
                 Debug.Log("<color=orange>Gift help count : " + helps.Count + "</color>");
