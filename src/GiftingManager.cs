@@ -148,7 +148,7 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
                 if (cachedGiftList != null)
                 {
                     // Only life gifts in Ended status are returned. Pending ones are left out.
-                    lifes = cachedGiftList.Where(arg => arg.Item.Id == LifeGiftId && arg.Status == GiftStatus.Ended).ToList();
+                    lifes = cachedGiftList.Where(gift => gift.Item.Id == LifeGiftId && gift.Status == GiftStatus.Ended).ToList();
                 }
 
                 Debug.Log("<color=orange>Gift life count : " + lifes.Count + "</color>");
@@ -239,7 +239,7 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
     {
         Debug.Log("<color=orange>Deleting old helo request</color>");
 
-        return Observable.Create<Unit>(arg =>
+        return Observable.Create<Unit>(observer =>
         {
             GetGiftNotificationStream(null).Subscribe(obj =>
                 {
@@ -266,16 +266,16 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
 
                         // The outer observer emits and completes only after the coroutine has
                         // worked through every matching gift.
-                        Observable.FromCoroutine<Unit>((arg1, arg2) => DeleteRequestCoroutine(helpIds, giftModel))
+                        Observable.FromCoroutine<Unit>((coroutineObserver, cancellationToken) => DeleteRequestCoroutine(helpIds, giftModel))
                           .Subscribe(obj2 => {
-                              arg.OnNext(Unit.Default);
-                              arg.OnCompleted();
+                              observer.OnNext(Unit.Default);
+                              observer.OnCompleted();
                           });          
                     }
                     else
                     {
-                        arg.OnNext(Unit.Default);
-                        arg.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                     }
                 }
             );
@@ -318,7 +318,7 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
     IObservable<Unit> DeleteOldRequestStream(EventParam e)
     {
         DeleteOldRequestParam param = (DeleteOldRequestParam) e;
-        return Observable.Create<Unit>(arg =>
+        return Observable.Create<Unit>(observer =>
             {
                 KS.Gifting.ArchiveGift(param.giftId, result =>
                     {
@@ -331,8 +331,8 @@ public class GiftingManager : HiddenSingleton<GiftingManager>
                             Debug.Log ("Failed delete request of " + param.giftId + " " + result.Error.ToString());
                         }
 
-                        arg.OnNext(Unit.Default);
-                        arg.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                     });
 
                 return Disposable.Empty;

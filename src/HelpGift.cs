@@ -26,7 +26,7 @@ public class HelpGift : GiftItem
 
     public override IObservable<Unit> ClaimGift(EventParam e)
     {
-        return Observable.Create<Unit>(observable =>
+        return Observable.Create<Unit>(observer =>
             {
                 KS.Gifting.ArchiveGift(model.Id, result =>
                     {
@@ -37,8 +37,8 @@ public class HelpGift : GiftItem
                         // Help is added, logged and reported only when the archive succeeded. A
                         // failed claim changes nothing locally.
                         ProcessResult(result.IsSuccess);
-                        observable.OnNext(Unit.Default);
-                        observable.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                     });
 
                 return UniRx.Disposable.Empty;

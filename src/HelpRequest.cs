@@ -18,7 +18,7 @@ public class HelpRequest : GiftItem
 
     public override IObservable<Unit> ClaimGift(EventParam e)
     {
-        return Observable.Create<Unit>(observable =>
+        return Observable.Create<Unit>(observer =>
             {
                 // The wait popup does not close by itself. ProcessResult opens a success or fail
                 // popup once the server answers.
@@ -37,8 +37,8 @@ public class HelpRequest : GiftItem
                             UnityEngine.Debug.LogError(result.Error.ToString());
                         }
                         ProcessResult(result.IsSuccess);
-                        observable.OnNext(Unit.Default);
-                        observable.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                     });
 
                 return UniRx.Disposable.Empty;

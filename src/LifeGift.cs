@@ -17,7 +17,7 @@ public class LifeGift : GiftItem
 
     public override IObservable<Unit> ClaimGift(EventParam e)
     {
-        return Observable.Create<Unit>(observable =>
+        return Observable.Create<Unit>(observer =>
             {
                 UIEvent.OpenPopUp(
                 Localization.Get("ui.please_wait"),
@@ -26,7 +26,7 @@ public class LifeGift : GiftItem
                 );
 
                 // Monologue gifts are archived and Dialogue gifts are accepted. Both paths end in
-                // ProcessResult and then complete the observable.
+                // ProcessResult and then complete the observer.
                 if (model.Type == GiftType.Monologue)
                 {
                     KS.Gifting.ArchiveGift(model.Id, result =>
@@ -36,8 +36,8 @@ public class LifeGift : GiftItem
                                 UnityEngine.Debug.LogError(result.Error.ToString());
                             }
                             ProcessResult(result.IsSuccess);
-                            observable.OnNext(Unit.Default);
-                            observable.OnCompleted();
+                            observer.OnNext(Unit.Default);
+                            observer.OnCompleted();
                         });
                 }
                 else if (model.Type == GiftType.Dialogue)
@@ -45,8 +45,8 @@ public class LifeGift : GiftItem
                     KS.Gifting.AcceptGift(model.Id, result =>
                         {
                             ProcessResult(result.IsSuccess);
-                            observable.OnNext(Unit.Default);
-                            observable.OnCompleted();
+                            observer.OnNext(Unit.Default);
+                            observer.OnCompleted();
                         });
                 }
                 else

@@ -80,33 +80,33 @@ public class RequestHelpController : MonoBehaviour
         UIEvent.StartSimpleLoading();
         // The steps are nested so exceptionIds is filled from both lookups before the friend list
         // is built.
-        GiftingManager.GetHelpGifts(world.Id, obj =>
+        GiftingManager.GetHelpGifts(world.Id, helpGifts =>
         {
-            for (int i = 0; i < obj.Count; i++)
+            for (int i = 0; i < helpGifts.Count; i++)
             {
-                if (obj[i].Giver.Id != KSAdapter.GetPlayerProfileModel().ID)
+                if (helpGifts[i].Giver.Id != KSAdapter.GetPlayerProfileModel().ID)
                 {
-                    Debug.Log("<color=orange>Adding to " + obj[i].Giver.ToString() + " exception list</color>");
-                    exceptionIds.Add(obj[i].Giver.Id);
+                    Debug.Log("<color=orange>Adding to " + helpGifts[i].Giver.ToString() + " exception list</color>");
+                    exceptionIds.Add(helpGifts[i].Giver.Id);
                 }
             }
 
             Debug.Log("Get pending sent help gifts");
-            GiftingManager.GetPendingSentHelpRequest(obj2 =>
+            GiftingManager.GetPendingSentHelpRequest(pendingRequests =>
             {
-                for (int i = 0; i < obj2.Count; i++)
+                for (int i = 0; i < pendingRequests.Count; i++)
                 {
                     // Adds the giver unless the giver is the player, in which case it adds the
                     // sender.
-                    if (obj2[i].Giver.Id != KSAdapter.GetPlayerProfileModel().ID)
+                    if (pendingRequests[i].Giver.Id != KSAdapter.GetPlayerProfileModel().ID)
                     {
-                        Debug.Log("<color=orange>Adding to " + obj2[i].Giver.ToString() + " exception list</color>");
-                        exceptionIds.Add(obj2[i].Giver.Id);
+                        Debug.Log("<color=orange>Adding to " + pendingRequests[i].Giver.ToString() + " exception list</color>");
+                        exceptionIds.Add(pendingRequests[i].Giver.Id);
                     }
                     else
                     {
-                        Debug.Log("<color=orange>Adding to " + obj2[i].Sender.ToString() + " exception list</color>");
-                        exceptionIds.Add(obj2[i].Sender.Id);
+                        Debug.Log("<color=orange>Adding to " + pendingRequests[i].Sender.ToString() + " exception list</color>");
+                        exceptionIds.Add(pendingRequests[i].Sender.Id);
                     }
                 }
 
@@ -192,14 +192,14 @@ public class RequestHelpController : MonoBehaviour
     IObservable<Unit> PopulateFriendListStream(EventParam e)
     {
         Debug.Log("<color=orange>Fetching friend list</color>");
-        return Observable.Create<Unit>(arg =>
+        return Observable.Create<Unit>(observer =>
         {
-            PopulateFriendList(a =>
+            PopulateFriendList(isComplete =>
             {
-                Debug.Log("<color=orange>Fetching friend list isComplete : " + a.ToString() + "</color>");
+                Debug.Log("<color=orange>Fetching friend list isComplete : " + isComplete.ToString() + "</color>");
                 UIEvent.FinishSimpleLoading();
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
             });
             return Disposable.Empty;
         });
@@ -218,7 +218,7 @@ public class RequestHelpController : MonoBehaviour
             }
         }
 
-        return Observable.Create<Unit>(arg =>
+        return Observable.Create<Unit>(observer =>
         {
             Debug.Log("<color=orange>Sending help request to " + friendIds.Count + " friends</color>");
             if (friendIds.Count > 0)
@@ -237,8 +237,8 @@ public class RequestHelpController : MonoBehaviour
                         PopulateFriendList(null);
                         Debug.Log("<color=orange>Sending  help request : " + result.ToString() + "</color>");
                         UIEvent.OpenPopUp(Localization.Get("ui.success"), Localization.Get("ui.help_request_sent"), true);
-                        arg.OnNext(Unit.Default);
-                        arg.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
 
                         // The window closes only after a successful send.
                         uiWindow.Deactivate();
@@ -248,8 +248,8 @@ public class RequestHelpController : MonoBehaviour
                         Debug.Log("<color=orange>Sending  help request failed" + result.Error.ToString() + "</color>");
                         UIEvent.OpenPopUp(Localization.Get("ui.error"), Localization.Get("ui.help_request_failed") + result.Error.ToString(), true);
                         // A failed send also emits and completes, and the window stays open.
-                        arg.OnNext(Unit.Default);
-                        arg.OnCompleted();
+                        observer.OnNext(Unit.Default);
+                        observer.OnCompleted();
                     }
                 });
             }
@@ -257,8 +257,8 @@ public class RequestHelpController : MonoBehaviour
             {
                 // With no marked friends, the stream completes right away, without a request or
                 // pop-up.
-                arg.OnNext(Unit.Default);
-                arg.OnCompleted();
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
             }
             return Disposable.Empty;
         });
