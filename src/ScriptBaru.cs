@@ -94,13 +94,13 @@ public class ScriptBaru : MonoBehaviour {
     /// Catch. A rejection reaches Done without a rejection handler.
     /// </summary>
     void KadoSakuInitSequence2() {
-        var aPromise = InitTTCore()
+        var loginPromise = InitTTCore()
             .Then(() => WaitForAutoLogin());
-        var aaPromise = aPromise
+        var announcementPromise = loginPromise
             .Then(() => DownloadAnnouncement());
-        var aaaPromise = aaPromise
+        var leaderboardPromise = announcementPromise
             .Then(() => DownloadLeaderboard());
-        aaaPromise.Done(() => {
+        leaderboardPromise.Done(() => {
                 Debug.Log(downloadedAnnouncement.ToString());
                 Debug.Log(downloadedLeaderboardInfo.ToString());
             });
@@ -110,16 +110,16 @@ public class ScriptBaru : MonoBehaviour {
     /// This builds the same chain again, reassigning one variable per stage.
     /// </summary>
     void KadoSakuInitSequence3() {
-        var aPromise = InitTTCore()
+        var promise = InitTTCore()
             .Then(() => WaitForAutoLogin());
 
-        aPromise = aPromise
+        promise = promise
             .Then(() => DownloadAnnouncement());
 
-        aPromise = aPromise
+        promise = promise
             .Then(() => DownloadLeaderboard());
 
-        aPromise.Done(() => {
+        promise.Done(() => {
             Debug.Log(downloadedAnnouncement.ToString());
             Debug.Log(downloadedLeaderboardInfo.ToString());
         });
