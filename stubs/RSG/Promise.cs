@@ -50,15 +50,11 @@ namespace RSG
             Promise next = new Promise();
             Listen(() =>
             {
-                if (error == null)
-                {
-                    next.Resolve();
-                }
-                else
+                if (error != null)
                 {
                     onRejected(error);
-                    next.Resolve();
                 }
+                next.Resolve();
             });
             return next;
         }
@@ -143,22 +139,17 @@ namespace RSG
         /// </summary>
         protected void Settle<U>(Action<T> onResolved, Promise<U> next)
         {
-            Listen(() =>
+            Forward(x =>
             {
-                if (error != null)
-                {
-                    next.Reject(error);
-                    return;
-                }
                 try
                 {
-                    onResolved(value);
+                    onResolved(x);
                 }
                 catch (Exception ex)
                 {
                     next.Reject(ex);
                 }
-            });
+            }, next);
         }
 
         /// <summary>
